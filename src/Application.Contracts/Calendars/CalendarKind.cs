@@ -1,0 +1,8 @@
+namespace ValdeRa.ZalnoLor.Calendar.Calendars;
+
+public enum CalendarKind
+{
+    Business,
+    Personal,
+    Resource
+}

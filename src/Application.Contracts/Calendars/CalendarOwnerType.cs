@@ -1,0 +1,9 @@
+namespace ValdeRa.ZalnoLor.Calendar.Calendars;
+
+public enum CalendarOwnerType
+{
+    Tenant,
+    OrganizationUnit,
+    User,
+    Resource
+}

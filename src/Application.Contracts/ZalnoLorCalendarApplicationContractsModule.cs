@@ -1,0 +1,7 @@
+using Volo.Abp.Modularity;
+
+namespace ValdeRa.ZalnoLor.Calendar;
+
+public class ZalnoLorCalendarApplicationContractsModule : AbpModule
+{
+}
