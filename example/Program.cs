@@ -19,6 +19,8 @@ string[] calendarPermissions =
 ];
 
 var builder = WebApplication.CreateBuilder(args);
+// Serves the framework's scripts from the build output in every environment, not only in Development.
+builder.WebHost.UseStaticWebAssets();
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddLocalization();
 builder.Services.AddCascadingAuthenticationState();
