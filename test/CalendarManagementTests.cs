@@ -229,12 +229,13 @@ public class CalendarManagementTests : BunitContext
         string[] OwnerTypes() => Field(page, "Owner type").Children.Select(option => option.TextContent).ToArray();
 
         Assert.Equal(new[] { "Tenant", "Organization unit" }, OwnerTypes());
-        Assert.DoesNotContain(page.FindAll("label"), label => label.TextContent.StartsWith("Organization unit id"));
-        Field(page, "Owner type").Change("OrganizationUnit");
-        Assert.NotNull(Field(page, "Organization unit id"));
+        Assert.DoesNotContain(page.FindAll("label"), label => label.TextContent.Contains(" id"));
         Field(page, "Kind").Change("Personal");
         Assert.Equal(new[] { "User" }, OwnerTypes());
         Assert.NotNull(Field(page, "User id"));
+        Field(page, "Kind").Change("Business");
+        Assert.Equal("Tenant", Field(page, "Owner type").GetAttribute("value"));
+        Assert.DoesNotContain(page.FindAll("label"), label => label.TextContent.Contains(" id"));
         Field(page, "Kind").Change("Resource");
         Assert.Equal(new[] { "Resource" }, OwnerTypes());
 
