@@ -10,14 +10,6 @@ using ValdeRa.ZalnoLor.UI.Routing;
 using Volo.Abp;
 using Volo.Abp.Modularity;
 
-string[] calendarPermissions =
-[
-    CalendarPermissions.Calendars.Default,
-    CalendarPermissions.Calendars.Create,
-    CalendarPermissions.Calendars.Edit,
-    CalendarPermissions.Calendars.Delete
-];
-
 var builder = WebApplication.CreateBuilder(args);
 // Serves the framework's scripts from the build output in every environment, not only in Development.
 builder.WebHost.UseStaticWebAssets();
@@ -28,7 +20,7 @@ builder.Services.AddAuthentication(HostSignInHandler.SchemeName)
     .AddScheme<AuthenticationSchemeOptions, HostSignInHandler>(HostSignInHandler.SchemeName, null);
 builder.Services.AddAuthorization(options =>
 {
-    foreach (var permission in calendarPermissions)
+    foreach (var permission in HostSignInHandler.CalendarPermissionNames)
     {
         options.AddPolicy(permission, policy => policy.RequireClaim(HostSignInHandler.PermissionClaimType, permission));
     }
@@ -61,9 +53,17 @@ public class HostSignInHandler(IOptionsMonitor<AuthenticationSchemeOptions> opti
     public const string SchemeName = "HostSignIn";
     public const string PermissionClaimType = "Permission";
 
+    public static readonly string[] CalendarPermissionNames =
+    [
+        CalendarPermissions.Calendars.Default,
+        CalendarPermissions.Calendars.Create,
+        CalendarPermissions.Calendars.Edit,
+        CalendarPermissions.Calendars.Delete
+    ];
+
     protected override Task<AuthenticateResult> HandleAuthenticateAsync()
     {
-        var permissions = configuration["Permissions"] ?? string.Join(',', CalendarPermissions.Calendars.Default, CalendarPermissions.Calendars.Create, CalendarPermissions.Calendars.Edit, CalendarPermissions.Calendars.Delete);
+        var permissions = configuration["Permissions"] ?? string.Join(',', CalendarPermissionNames);
         var claims = permissions.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries)
             .Select(permission => new Claim(PermissionClaimType, permission))
             .Append(new Claim(ClaimTypes.Name, "admin"));
