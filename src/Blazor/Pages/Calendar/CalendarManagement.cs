@@ -55,6 +55,8 @@ public class CalendarManagement : CalendarManagementBase
         builder.AddAttribute(23, "ChildContent", (RenderFragment)RenderContent);
         builder.CloseComponent();
 
+        // Calendar editor. The title changes with EditorTitle, for example between creating
+        // and editing.
         builder.OpenComponent<SbDialog>(205);
         builder.AddComponentParameter(206, "Size", SbDialogSize.Large);
         builder.AddComponentParameter(207, "Title", EditorTitle);
@@ -72,6 +74,8 @@ public class CalendarManagement : CalendarManagementBase
         builder.AddAttribute(282, "Footer", (RenderFragment)RenderEditorFooter);
         builder.CloseComponent();
 
+        // Business hours dialog. It uses the extra large size to fit the hour rows, exception
+        // rows and test controls.
         builder.OpenComponent<SbDialog>(300);
         builder.AddComponentParameter(301, "Size", SbDialogSize.ExtraLarge);
         builder.AddComponentParameter(302, "Title", (string)L["BusinessHours"]);
@@ -249,8 +253,6 @@ public class CalendarManagement : CalendarManagementBase
             buttons.AddComponentParameter(91, "Size", SbSize.Small);
             buttons.AddComponentParameter(92, "Variant", SbButtonVariant.Text);
             buttons.AddComponentParameter(93, "Color", SbColor.Secondary);
-            // Calendar editor. The title changes with EditorTitle, for example between creating
-            // and editing.
             buttons.AddComponentParameter(94, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ClearFiltersAsync));
             buttons.AddAttribute(95, "StartIcon", RenderIcon("x", SbSize.Small));
             buttons.AddAttribute(99, "ChildContent", RenderText("Clear"));
@@ -284,9 +286,9 @@ public class CalendarManagement : CalendarManagementBase
             empty.AddComponentParameter(116, "Class", "text-center p-5");
             empty.AddComponentParameter(117, "Title", (string)L["Calendar"]);
             empty.AddComponentParameter(118, "Description", (string)L["NoCalendarsFound"]);
-            empty.AddAttribute(119, "Icon", RenderIcon("calendar", SbSize.ExtraLarge));
             // The empty state icon is drawn extra large so it stands out when the list has no
             // rows.
+            empty.AddAttribute(119, "Icon", RenderIcon("calendar", SbSize.ExtraLarge));
             empty.CloseComponent();
         }));
         builder.AddAttribute(123, "ChildContent", (RenderFragment)RenderGridColumns);
@@ -363,8 +365,6 @@ public class CalendarManagement : CalendarManagementBase
 
         if (HasDeletePermission)
         {
-            // Business hours dialog. It uses the extra large size to fit the hour rows, exception
-            // rows and test controls.
             RenderRowAction(builder, 165, "Delete", "trash", SbColor.Danger, () => PromptDeleteAsync(item));
         }
     }
@@ -559,9 +559,9 @@ public class CalendarManagement : CalendarManagementBase
         builder.AddComponentParameter(309, "ActiveIndexChanged", EventCallback.Factory.Create<int>(this, value => BusinessHoursActiveTab = value));
         builder.AddAttribute(310, "ChildContent", (RenderFragment)(tabs =>
         {
-            RenderTab(tabs, 311, "ManageHours", RenderWorkingHours);
             // Each tab is given its content as a method group. All three tabs render from the same
             // editing state, so switching tabs does not lose unsaved edits.
+            RenderTab(tabs, 311, "ManageHours", RenderWorkingHours);
             RenderTab(tabs, 360, "Exceptions", RenderExceptions);
             RenderTab(tabs, 406, "TestInstant", RenderTestInstant);
         }));
