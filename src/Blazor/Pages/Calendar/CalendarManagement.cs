@@ -20,7 +20,6 @@ using ValdeRa.VelneNix.Components.Typography;
 using System;
 using System.Linq.Expressions;
 
-#pragma warning disable CS8618
 namespace ValdeRa.ZalnoLor.Calendar.Blazor.Pages.Calendar;
 
 /// <summary>
@@ -757,13 +756,12 @@ public class CalendarManagement : CalendarManagementBase
                 alert.AddMarkupContent(432, "<br>");
                 alert.AddContent(433, (string)L["NextOpenAt"]);
                 alert.AddContent(434, ": ");
-                // Cast to object so the object overload of AddContent is chosen. The value is
-                // rendered with its default string form in UTC.
-                alert.AddContent(435, (object)TestResult.NextOpenAtUtc);
+                // The value is rendered with its default string form in UTC.
+                alert.AddContent(435, TestResult.NextOpenAtUtc);
                 alert.AddMarkupContent(436, "<br>");
                 alert.AddContent(437, (string)L["NextCloseAt"]);
                 alert.AddContent(438, ": ");
-                alert.AddContent(439, (object)TestResult.NextCloseAtUtc);
+                alert.AddContent(439, TestResult.NextCloseAtUtc);
             }));
             builder.CloseComponent();
         }
